@@ -12,66 +12,66 @@ namespace Processing
         public double _end = 5;
         static void Main()
         {
-            Program ob = new Program();
-
-            try
+            while (true)
             {
-                // If either read fails to parse, both bounds fall back to .9 and 5, never just
-                // one.
-                ob._start = Convert.ToDouble(Console.ReadLine());
-                ob._end = Convert.ToDouble(Console.ReadLine());
-            }
-            catch(Exception)
-            {
-                ob._start = .9;
-                ob._end = 5;
-            }
+                Program ob = new Program();
 
-            StreamReader readFile = File.OpenText("Process.txt");
-
-            string getLine;
-
-            while((getLine = readFile.ReadLine()) != null)
-            {
-                string[] dataChunks = getLine.Split('\t');
-                // Thousands separators are stripped because Convert.ToInt32 rejects "1,234".
-                string v = dataChunks[7].Replace(",", "");
-                ob.Dump.Add(new helpers()
+                try
                 {
-                    _name = dataChunks[0],
-                    _price = Convert.ToDouble(dataChunks[3]),
-                    _change = Convert.ToDouble(dataChunks[5]),
-                    _volume = Convert.ToInt32(v)
-                });
+                    // If either read fails to parse, both bounds fall back to .9 and 5, never just
+                    // one.
+                    ob._start = Convert.ToDouble(Console.ReadLine());
+                    ob._end = Convert.ToDouble(Console.ReadLine());
+                }
+                catch(Exception)
+                {
+                    ob._start = .9;
+                    ob._end = 5;
+                }
+
+                using StreamReader readFile = File.OpenText("Process.txt");
+
+                string getLine;
+
+                while((getLine = readFile.ReadLine()) != null)
+                {
+                    string[] dataChunks = getLine.Split('\t');
+                    // Thousands separators are stripped because Convert.ToInt32 rejects "1,234".
+                    string v = dataChunks[7].Replace(",", "");
+                    ob.Dump.Add(new helpers()
+                    {
+                        _name = dataChunks[0],
+                        _price = Convert.ToDouble(dataChunks[3]),
+                        _change = Convert.ToDouble(dataChunks[5]),
+                        _volume = Convert.ToInt32(v)
+                    });
+                }
+
+                // Gainers: price strictly between 100 and 300, change within the inclusive range
+                // [_start, _end], volume at least 1000, largest volume first.
+                List<helpers> PopularLow = ob.Dump.Where(o => o._price > 100 && o._price < 300 && o._change >= ob._start && o._change <= ob._end
+                                                               && o._volume >= 1000).Select(p => p).OrderByDescending(i => i._volume).ToList();
+                foreach (var manipulate in PopularLow)
+                {
+                    Console.WriteLine((manipulate._name.PadRight(13) + manipulate._change.ToString().PadRight(7)
+                                        + manipulate._volume.ToString().PadRight(10)) +manipulate._price);
+                }
+
+                Console.WriteLine("--------------------------------------------");
+
+
+                // Losers mirror the range by negation, so with the defaults .9 and 5 the change must
+                // fall within -5 to -0.9.
+                List<helpers> UnPopularLow = ob.Dump.Where(o => o._price > 100 && o._price < 300 && o._change <= -ob._start && o._change >= -ob._end
+                                                               && o._volume >= 1000).Select(p => p).OrderByDescending(i => i._volume).ToList();
+                foreach (var manipulate in UnPopularLow)
+                {
+                    Console.WriteLine((manipulate._name.PadRight(13) + manipulate._change.ToString().PadRight(7)
+                                        + manipulate._volume.ToString().PadRight(10)) + manipulate._price);
+                }
+                Console.ReadKey();
+                Console.Clear();
             }
-
-            // Gainers: price strictly between 100 and 300, change within the inclusive range
-            // [_start, _end], volume at least 1000, largest volume first.
-            List<helpers> PopularLow = ob.Dump.Where(o => o._price > 100 && o._price < 300 && o._change >= ob._start && o._change <= ob._end
-                                                           && o._volume >= 1000).Select(p => p).OrderByDescending(i => i._volume).ToList();
-            foreach (var manipulate in PopularLow)
-            {
-                Console.WriteLine((manipulate._name.PadRight(13) + manipulate._change.ToString().PadRight(7)
-                                    + manipulate._volume.ToString().PadRight(10)) +manipulate._price);
-            }
-
-            Console.WriteLine("--------------------------------------------");
-
-
-            // Losers mirror the range by negation, so with the defaults .9 and 5 the change must
-            // fall within -5 to -0.9.
-            List<helpers> UnPopularLow = ob.Dump.Where(o => o._price > 100 && o._price < 300 && o._change <= -ob._start && o._change >= -ob._end
-                                                           && o._volume >= 1000).Select(p => p).OrderByDescending(i => i._volume).ToList();
-            foreach (var manipulate in UnPopularLow)
-            {
-                Console.WriteLine((manipulate._name.PadRight(13) + manipulate._change.ToString().PadRight(7)
-                                    + manipulate._volume.ToString().PadRight(10)) + manipulate._price);
-            }
-            Console.ReadKey();
-            Console.Clear();
-            // Each pass recurses into Main, so the stack grows with every keypress, and the file
-            // is reopened on every pass.
-            Main();
         }
 
     }

@@ -62,5 +62,37 @@ namespace Processing.Tests
                 "LOSE         -4     5000      150\n",
                 Run(quotes, "abc\n3\n"));
         }
+
+        // Start over needs a terminal: script lends the program one, with a stack small enough that
+        // passes which grew it would overflow long before the last pass typed here.
+        [Fact]
+        public void KeyPressClearsAndStartsOverReadingTheFileAfresh()
+        {
+            string dir = Directory.CreateTempSubdirectory().FullName;
+            File.WriteAllText(Path.Combine(dir, "Process.txt"), Row("OLD", "150", "2", "5000"));
+            string dll = Path.Combine(AppContext.BaseDirectory, "Processing.dll");
+            var start = new ProcessStartInfo("script", ["-qc", $"ulimit -s 256; TERM=xterm exec dotnet '{dll}'", "/dev/null"])
+            {
+                WorkingDirectory = dir,
+                RedirectStandardInput = true,
+                RedirectStandardOutput = true
+            };
+            using var process = Process.Start(start)!;
+            process.StandardInput.Write("1\n3\n");
+            while (!process.StandardOutput.ReadLine()!.StartsWith("OLD")) { }
+            File.WriteAllText(Path.Combine(dir, "Process.txt"), Row("NEW", "150", "2", "5000"));
+            for (int i = 0; i < 1000; i++) process.StandardInput.Write("x1\n3\n");
+            process.StandardInput.Flush();
+            int clears = 0, passes = 0;
+            string line;
+            while (passes < 1000 && (line = process.StandardOutput.ReadLine()) != null)
+            {
+                clears += line.Contains("\u001b[2J") ? 1 : 0;
+                passes += line.StartsWith("NEW") ? 1 : 0;
+            }
+            process.Kill(true);
+            Directory.Delete(dir, true);
+            Assert.Equal((1000, 1000), (clears, passes));
+        }
     }
 }
