@@ -69,7 +69,8 @@ namespace Processing.Tests
         public void KeyPressClearsAndStartsOverReadingTheFileAfresh()
         {
             string dir = Directory.CreateTempSubdirectory().FullName;
-            File.WriteAllText(Path.Combine(dir, "Process.txt"), Row("OLD", "150", "2", "5000"));
+            string file = Path.Combine(dir, "Process.txt");
+            File.WriteAllText(file, Row("OLD", "150", "2", "5000"));
             string dll = Path.Combine(AppContext.BaseDirectory, "Processing.dll");
             var start = new ProcessStartInfo("script", ["-qc", $"ulimit -s 256; TERM=xterm exec dotnet '{dll}'", "/dev/null"])
             {
@@ -80,7 +81,7 @@ namespace Processing.Tests
             using var process = Process.Start(start)!;
             process.StandardInput.Write("1\n3\n");
             while (!process.StandardOutput.ReadLine()!.StartsWith("OLD")) { }
-            File.WriteAllText(Path.Combine(dir, "Process.txt"), Row("NEW", "150", "2", "5000"));
+            File.WriteAllText(file, Row("NEW", "150", "2", "5000"));
             for (int i = 0; i < 1000; i++) process.StandardInput.Write("x1\n3\n");
             process.StandardInput.Flush();
             int clears = 0, passes = 0;
