@@ -7,7 +7,7 @@ namespace Processing
 {
     class Program
     {
-        public List<helpers> Dump = new List<helpers>();
+        public List<Quote> Dump = new List<Quote>();
         public double _start = .9;
         public double _end = 5;
         static void Main()
@@ -38,7 +38,7 @@ namespace Processing
                     string[] dataChunks = getLine.Split('\t');
                     // Thousands separators are stripped because Convert.ToInt32 rejects "1,234".
                     string v = dataChunks[7].Replace(",", "");
-                    ob.Dump.Add(new helpers()
+                    ob.Dump.Add(new Quote()
                     {
                         _name = dataChunks[0],
                         _price = Convert.ToDouble(dataChunks[3]),
@@ -49,7 +49,7 @@ namespace Processing
 
                 // Gainers: price strictly between 100 and 300, change within the inclusive range
                 // [_start, _end], volume at least 1000, largest volume first.
-                List<helpers> PopularLow = ob.Dump.Where(o => o._price > 100 && o._price < 300 && o._change >= ob._start && o._change <= ob._end
+                List<Quote> PopularLow = ob.Dump.Where(o => o._price > 100 && o._price < 300 && o._change >= ob._start && o._change <= ob._end
                                                                && o._volume >= 1000).Select(p => p).OrderByDescending(i => i._volume).ToList();
                 foreach (var manipulate in PopularLow)
                 {
@@ -62,7 +62,7 @@ namespace Processing
 
                 // Losers mirror the range by negation, so with the defaults .9 and 5 the change must
                 // fall within -5 to -0.9.
-                List<helpers> UnPopularLow = ob.Dump.Where(o => o._price > 100 && o._price < 300 && o._change <= -ob._start && o._change >= -ob._end
+                List<Quote> UnPopularLow = ob.Dump.Where(o => o._price > 100 && o._price < 300 && o._change <= -ob._start && o._change >= -ob._end
                                                                && o._volume >= 1000).Select(p => p).OrderByDescending(i => i._volume).ToList();
                 foreach (var manipulate in UnPopularLow)
                 {

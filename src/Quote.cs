@@ -4,7 +4,7 @@ namespace Processing
     /// One parsed row of the quotes file: column 0 is the name, 3 the price, 5 the change, 7 the
     /// volume.
     /// </summary>
-    class helpers
+    class Quote
     {
         public string _name { get; set; }
         public double _price { get; set; }
