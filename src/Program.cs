@@ -51,10 +51,10 @@ namespace Processing
                 // [_start, _end], volume at least 1000, largest volume first.
                 List<Quote> PopularLow = ob.Dump.Where(o => o._price > 100 && o._price < 300 && o._change >= ob._start && o._change <= ob._end
                                                                && o._volume >= 1000).Select(p => p).OrderByDescending(i => i._volume).ToList();
-                foreach (var manipulate in PopularLow)
+                foreach (var quote in PopularLow)
                 {
-                    Console.WriteLine((manipulate._name.PadRight(13) + manipulate._change.ToString().PadRight(7)
-                                        + manipulate._volume.ToString().PadRight(10)) +manipulate._price);
+                    Console.WriteLine((quote._name.PadRight(13) + quote._change.ToString().PadRight(7)
+                                        + quote._volume.ToString().PadRight(10)) +quote._price);
                 }
 
                 Console.WriteLine("--------------------------------------------");
@@ -64,10 +64,10 @@ namespace Processing
                 // fall within -5 to -0.9.
                 List<Quote> UnPopularLow = ob.Dump.Where(o => o._price > 100 && o._price < 300 && o._change <= -ob._start && o._change >= -ob._end
                                                                && o._volume >= 1000).Select(p => p).OrderByDescending(i => i._volume).ToList();
-                foreach (var manipulate in UnPopularLow)
+                foreach (var quote in UnPopularLow)
                 {
-                    Console.WriteLine((manipulate._name.PadRight(13) + manipulate._change.ToString().PadRight(7)
-                                        + manipulate._volume.ToString().PadRight(10)) + manipulate._price);
+                    Console.WriteLine((quote._name.PadRight(13) + quote._change.ToString().PadRight(7)
+                                        + quote._volume.ToString().PadRight(10)) + quote._price);
                 }
                 Console.ReadKey();
                 Console.Clear();
