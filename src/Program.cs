@@ -36,14 +36,13 @@ namespace Processing
                 while((getLine = readFile.ReadLine()) != null)
                 {
                     string[] dataChunks = getLine.Split('\t');
-                    // Thousands separators are stripped because Convert.ToInt32 rejects "1,234".
-                    string v = dataChunks[7].Replace(",", "");
                     ob.Dump.Add(new Quote()
                     {
                         _name = dataChunks[0],
                         _price = Convert.ToDouble(dataChunks[3]),
                         _change = Convert.ToDouble(dataChunks[5]),
-                        _volume = Convert.ToInt32(v)
+                        // Thousands separators are stripped because Convert.ToInt32 rejects "1,234".
+                        _volume = Convert.ToInt32(dataChunks[7].Replace(",", ""))
                     });
                 }
 
