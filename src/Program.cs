@@ -49,7 +49,7 @@ namespace Processing
                 // Gainers: price strictly between 100 and 300, change within the inclusive range
                 // [_start, _end], volume at least 1000, largest volume first.
                 List<Quote> PopularLow = ob.Dump.Where(o => o._price > 100 && o._price < 300 && o._change >= ob._start && o._change <= ob._end
-                                                               && o._volume >= 1000).Select(p => p).OrderByDescending(i => i._volume).ToList();
+                                                               && o._volume >= 1000).OrderByDescending(i => i._volume).ToList();
                 foreach (var quote in PopularLow)
                 {
                     Console.WriteLine((quote._name.PadRight(13) + quote._change.ToString().PadRight(7)
@@ -62,7 +62,7 @@ namespace Processing
                 // Losers mirror the range by negation, so with the defaults .9 and 5 the change must
                 // fall within -5 to -0.9.
                 List<Quote> UnPopularLow = ob.Dump.Where(o => o._price > 100 && o._price < 300 && o._change <= -ob._start && o._change >= -ob._end
-                                                               && o._volume >= 1000).Select(p => p).OrderByDescending(i => i._volume).ToList();
+                                                               && o._volume >= 1000).OrderByDescending(i => i._volume).ToList();
                 foreach (var quote in UnPopularLow)
                 {
                     Console.WriteLine((quote._name.PadRight(13) + quote._change.ToString().PadRight(7)
